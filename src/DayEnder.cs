@@ -1,0 +1,7 @@
+/// <summary>
+/// Object class that notifies its subscribers when the day ends.
+/// </summary>
+public class DayEnder : Subject
+{
+
+}
