@@ -1,0 +1,9 @@
+/// <summary>
+/// Something that can wear a mask.
+/// </summary>
+public interface IMaskable
+{
+    void ApplyMask();
+
+    void RemoveMask();
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// A place that can hold a patient.
+/// </summary>
+public interface IPatientHolder
+{
+    void AddPatient(Patient patient);
+
+    Patient RemovePatient();
+}
