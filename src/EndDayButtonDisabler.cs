@@ -46,7 +46,7 @@ public class EndDayButtonDisabler : MonoBehaviour, IObserver
 
     public void OnSignal()
     {
-        button.enabled = false;
+        button.enabled = data.CanGoToNextDay;
     }
 
     public void OnEnable()
