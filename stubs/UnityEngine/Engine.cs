@@ -55,7 +55,6 @@ namespace UnityEngine
         /// </summary>
         public static void Frame(float deltaTime)
         {
-            Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             Time.frameCount++;
             foreach (MonoBehaviour behaviour in Running().Where(b => !b.started).ToList())
@@ -187,7 +186,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
     }
 

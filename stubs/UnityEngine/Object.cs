@@ -43,14 +43,13 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies the object's game object with its children and components; references inside it point at the copy.
+        /// Copies a game object with its children and components; references inside it point at the copy.
         /// </summary>
-        public static T Instantiate<T>(T original) where T : Object
+        public static GameObject Instantiate(GameObject original)
         {
             var copies = new Dictionary<Object, Object>();
-            GameObject source = original as GameObject ?? (original as Component).gameObject;
-            GameObject copy = Copy(source, null, copies);
-            copy.name = source.name + "(Clone)";
+            GameObject copy = Copy(original, null, copies);
+            copy.name = original.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in copies.Where(p => p.Key is Component && !(p.Key is Transform)))
             {
                 foreach (FieldInfo field in Engine.SerializedFields(pair.Key.GetType()))
@@ -60,7 +59,7 @@ namespace UnityEngine
                 }
             }
             Engine.Wake(copy);
-            return (T)copies[original];
+            return copy;
         }
 
         private static GameObject Copy(GameObject source, Transform parent, Dictionary<Object, Object> copies)

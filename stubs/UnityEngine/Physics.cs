@@ -18,11 +18,6 @@ namespace UnityEngine
         public static Vector2Int down => new Vector2Int(0, -1);
         public static Vector2Int left => new Vector2Int(-1, 0);
         public static Vector2Int right => new Vector2Int(1, 0);
-
-        public override string ToString()
-        {
-            return $"({x}, {y})";
-        }
     }
 
     public struct Vector3
@@ -47,12 +42,7 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        public static Quaternion identity => new Quaternion { w = 1 };
+        public static Quaternion identity => default;
     }
 
     public struct Ray
@@ -83,12 +73,10 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true;
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = new Vector3(1, 1, 1);
     }
 
@@ -102,11 +90,11 @@ namespace UnityEngine
             hitInfo = default;
             foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
             {
-                if (!box.enabled || (layerMask & 1 << box.gameObject.layer) == 0)
+                if ((layerMask & 1 << box.gameObject.layer) == 0)
                 {
                     continue;
                 }
-                Vector3 center = box.transform.position + box.center;
+                Vector3 center = box.transform.position;
                 float near = 0;
                 float far = maxDistance;
                 for (int axis = 0; axis < 3 && near <= far; axis++)
@@ -135,28 +123,26 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// An orthographic camera looking along +z at a screen of pixelWidth by pixelHeight.
+    /// An orthographic camera looking along +z at a screen of Width by Height pixels.
     /// </summary>
     public class Camera : Behaviour
     {
+        private const float Width = 800;
+        private const float Height = 600;
+        private const float PixelsPerUnit = 60;
         public float nearClipPlane = 0.3f;
-        public float orthographicSize = 5;
-        public int pixelWidth = 800;
-        public int pixelHeight = 600;
-
-        private float PixelsPerUnit => pixelHeight / (2 * orthographicSize);
 
         public Ray ScreenPointToRay(Vector3 pos)
         {
             Vector3 eye = transform.position;
-            var origin = new Vector3(eye.x + (pos.x - pixelWidth / 2f) / PixelsPerUnit, eye.y + (pos.y - pixelHeight / 2f) / PixelsPerUnit, eye.z + nearClipPlane);
+            var origin = new Vector3(eye.x + (pos.x - Width / 2) / PixelsPerUnit, eye.y + (pos.y - Height / 2) / PixelsPerUnit, eye.z + nearClipPlane);
             return new Ray(origin, new Vector3(0, 0, 1));
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 eye = transform.position;
-            return new Vector3((position.x - eye.x) * PixelsPerUnit + pixelWidth / 2f, (position.y - eye.y) * PixelsPerUnit + pixelHeight / 2f, position.z - eye.z);
+            return new Vector3((position.x - eye.x) * PixelsPerUnit + Width / 2, (position.y - eye.y) * PixelsPerUnit + Height / 2, position.z - eye.z);
         }
     }
 }
