@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
-    public const int RoomLayer = 6;
+    private const int RoomLayer = 6;
 
     public static void Register()
     {
