@@ -31,11 +31,16 @@ namespace UnityEngine
         /// </summary>
         public static void LoadScene(string name)
         {
-            objects.ToList().ForEach(Remove);
+            Roots().ForEach(Remove);
             coroutines.Clear();
             sceneName = name;
             scenes[name]();
-            objects.Where(o => o.transform.parent is null).ToList().ForEach(Wake);
+            Roots().ForEach(Wake);
+        }
+
+        private static List<GameObject> Roots()
+        {
+            return objects.Where(o => o.transform.parent is null).ToList();
         }
 
         /// <summary>
