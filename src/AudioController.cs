@@ -68,7 +68,7 @@ public class AudioController : Registry<string, AudioClip>
     {
         // Stops the currently playing sound effect if the number of currently playing sound effects is at its maximum.
         // Simulates having a certain number of available sound effect sources.
-        if (currentSoundEffects == maxSoundEffects)
+        if (currentSoundEffects >= maxSoundEffects && map.ContainsKey(name))
         {
             sfxSource.Pause();
             sfxSource.clip = map[name];

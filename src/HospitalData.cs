@@ -32,7 +32,7 @@ public class HospitalData: MonoBehaviour
 
     private void InitializeHospital()
     {
-        Rooms = new Room[Rows, Columns];
+        Rooms = new Room[Columns, Rows];
 
         int index = 0;
         foreach (Transform row in transform)
@@ -53,6 +53,10 @@ public class HospitalData: MonoBehaviour
 
         foreach (Room room in Rooms)
         {
+            if (room == null)
+            {
+                continue;
+            }
             foreach (Vector2Int neighborDirection in ROOM_NEIGHBOR_DIRECTIONS)
             {
                 int neighborY = room.Coordinates.y - neighborDirection.y;

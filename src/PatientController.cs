@@ -138,9 +138,9 @@ public class PatientController : MonoBehaviour, IObserver
         {
             int randRow = UnityEngine.Random.Range(0, data.Rows);
             int randCol = UnityEngine.Random.Range(0, data.Columns);
-            Room room = data.Rooms[randRow, randCol];
+            Room room = data.Rooms[randCol, randRow];
 
-            if (room.Occupant == null)
+            if (room != null && room.Occupant == null)
             {
                 Patient patient = patientsToBePlaced.Dequeue();
                 room.AddPatient(patient);
@@ -178,6 +178,8 @@ public class PatientController : MonoBehaviour, IObserver
     private void CheckForInfections()
     {
         int newlyInfectedPatients = 0;
+        uninfectedPatients = 0;
+        List<Patient> infectedBeforeTonight = new List<Patient>(Array.FindAll(patients, patient => patient.InfectionStage == 1));
         foreach (Patient patient in patients)
         {
             if (patient.IsMasked && patient.CanRemoveMask)
@@ -190,13 +192,13 @@ public class PatientController : MonoBehaviour, IObserver
             {
                 newlyInfectedPatients += patient.InfectPatientsInRange();
             }
-            else if (patient.InfectionStage == 1) // Patient becomes fully infected the night after catching it.
+            else if (infectedBeforeTonight.Contains(patient)) // Patient becomes fully infected the night after catching it.
             {
                 patient.SetInfectionStage(2);
                 AudioController.Instance.PlaySoundEffect("Infected");
                 infectedData.IncreaseInfected();
             }
-            else
+            else if (patient.InfectionStage < 2) // Uninfected at nightfall.
             {
                 uninfectedPatients++;
             }

@@ -18,6 +18,13 @@ public abstract class Subject : MonoBehaviour
 
     public void Unsubscribe(int index, IObserver observer)
     {
+        foreach (KeyValuePair<int, (IObserver, float)> subscribed in observers)
+        {
+            if (subscribed.Value.Item1 == observer)
+            {
+                index = subscribed.Key; // Subscribe may have moved it on from a taken index.
+            }
+        }
         if (observers.Remove(index))
         {
             Debug.Log($"Unsubscribed {observer}.");
@@ -33,7 +40,7 @@ public abstract class Subject : MonoBehaviour
 
     private IEnumerator SignalObserversWithDelay()
     {
-        foreach ((IObserver observer, float delay) in observers.Values)
+        foreach ((IObserver observer, float delay) in new List<(IObserver, float)>(observers.Values))
         {
             observer.OnSignal();
             yield return new WaitForSeconds(delay);

@@ -164,6 +164,9 @@ public class GameTests
         Patient[] pigs = Layout((0, 0), (1, 0), (4, 4));
         pigs[0].SetRoomsInRange(new List<Room> { RoomAt(1, 0) });
         Host.Run("press End Day");
+        Assert.Equal(GameState.Ongoing, Find<GameStateHandler>().GameState);
+        Assert.Equal(1, pigs[1].InfectionStage);
+        Host.Run("press End Day");
         Assert.Equal(GameState.Lost, Find<GameStateHandler>().GameState);
         Assert.NotNull(GameObject.Find("Lose Panel"));
         Assert.Contains("♪ Lose", output.ToString());
@@ -193,6 +196,21 @@ public class GameTests
         Patient[] pigs = Object.FindObjectsOfType<Patient>();
         pigs[0].OccupiedRoom.AddPatient(pigs[1]);
         Assert.Same(pigs[0], pigs[0].OccupiedRoom.Occupant);
+
+        GameObject gapped = new GameObject("Two columns, three rows, five rooms");
+        HospitalData hospital = gapped.AddComponent<HospitalData>();
+        hospital.Columns = 2;
+        hospital.Rows = 3;
+        for (int i = 0; i < 5; i++)
+        {
+            GameObject room = new GameObject($"Room {i}");
+            room.transform.SetParent(gapped.transform);
+            room.AddComponent<Room>();
+        }
+        gapped.SetActive(true);
+        Assert.Equal(new Vector2Int(0, 2), hospital.Rooms[0, 2].Coordinates);
+        Assert.Null(hospital.Rooms[1, 2]);
+        Assert.Same(hospital.Rooms[1, 1], hospital.Rooms[0, 2].GetNeighbor(new Vector2Int(1, -1)));
     }
 
     private class Recorder : IObserver
@@ -204,11 +222,12 @@ public class GameTests
         {
             signalled = Time.time;
             afterNewDay = Find<DayData>().Day == 2 && Find<DayData>().CanGoToNextDay;
+            Find<DayEnder>().Unsubscribe(1, this);
         }
     }
 
     [Fact]
-    public void ObserversOnATakenIndexMoveOnAndAreSignalledInOrderWithTheDelays()
+    public void ObserversOnATakenIndexMoveOnAreSignalledInOrderWithTheDelaysAndLeaveFromThere()
     {
         Layout((0, 0), (2, 2), (4, 4));
         var recorder = new Recorder();
@@ -218,6 +237,11 @@ public class GameTests
         Host.Run("press End Day");
         Assert.True(recorder.signalled - pressed > 0.99f);
         Assert.True(recorder.afterNewDay);
+
+        recorder.signalled = null;
+        Host.Run("press End Day");
+        Assert.Null(recorder.signalled);
+        Assert.Equal("3", Find<TextMeshProUGUI>().text);
     }
 
     [Fact]
