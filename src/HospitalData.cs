@@ -35,14 +35,14 @@ public class HospitalData: MonoBehaviour
         Rooms = new Room[Columns, Rows];
 
         int index = 0;
-        foreach (Transform row in transform)
+        foreach (Transform child in transform)
         {
             int i = index / Columns;
             int j = index % Columns;
 
             if (i < Rows && j < Columns)
             {
-                Room room = row.GetComponentInChildren<Room>();
+                Room room = child.GetComponentInChildren<Room>();
                 roomsFound++;
                 room.SetRoomCoordinates(j, i);
                 Rooms[j, i] = room;
