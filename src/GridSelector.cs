@@ -16,9 +16,9 @@ public class GridSelector : MonoBehaviour
 
     private void Update()
     {
-        var map = inputManager.GetSelectedMapPosition();
+        var selectedRoom = inputManager.GetSelectedMapPosition();
 
-        if (map == currentRoom)
+        if (selectedRoom == currentRoom)
         {
             if (currentRoom == null)
             {
@@ -45,11 +45,11 @@ public class GridSelector : MonoBehaviour
             highlight.RemoveMaterial(currentRoom);
         }
 
-        if (map != null)
+        if (selectedRoom != null)
         {
-            highlight.AddMaterial(map);
+            highlight.AddMaterial(selectedRoom);
         }
 
-        currentRoom = map;
+        currentRoom = selectedRoom;
     }
 }
